@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no members and does nothing.
+/// </summary>
+public class GameManager
+
+{
+
+
+}
