@@ -24,7 +24,7 @@ namespace UnityEngine
 		/// <summary>Forgets every object, scene, input, resource and microphone: a fresh engine.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in sObjects) go.mDestroyed = true;
+			foreach (Object o in sObjects.Concat<Object>(sComponents)) o.mDestroyed = true;
 			sObjects.Clear(); sComponents.Clear(); sCoroutines.Clear(); sDestroys.Clear(); sBuildList.Clear();
 			Physics.sPairs.Clear(); Resources.sAssets.Clear(); Microphone.sDevices.Clear(); Input.Clear();
 			sFrame = sPhase = sBuilding = 0; sTime = 0; sActiveScene = sPendingScene = -1;

@@ -1,0 +1,277 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using static Play;
+
+/// <summary>Jobs 6 to 18: a level, played as the start plays it.</summary>
+public class LevelTests
+{
+	static Player ThePlayer => LevelManager.GetPlayer();
+	static EnemyBehaviour[] Coworkers => UnityEngine.Object.FindObjectsOfType<EnemyBehaviour>();
+
+	[Fact]
+	public void LevelManagerSpawnsAtTheDoorsBetweenItsLimitsUntilMaxLevelEnemies()
+	{
+		Scenes.Start("Level01");
+		Vector3[] doors = LevelManager.instance.spawnNodeObjects.Select(d => d.transform.position).ToArray();
+		int spawned = 0;
+		for (int round = 0; round < 12; round++)
+		{
+			EnemyBehaviour[] coworkers = Coworkers;
+			if (spawned + coworkers.Length < 25) Assert.InRange(coworkers.Length, 3, 12);
+			Assert.All(coworkers, c => Assert.Contains(doors, d => Vector3.Distance(d, c.transform.position) < 0.2f));
+			spawned += coworkers.Length;
+			foreach (EnemyBehaviour coworker in coworkers)
+			{
+				coworker.Kill();
+				UnityEngine.Object.Destroy(coworker.gameObject);
+			}
+			Engine.Run(5);
+		}
+		Assert.Equal(25, spawned);
+	}
+
+	[Fact]
+	public void AxesMoveAndTurnThePlayerSlowerWithBodiesAttachedAndTheCameraFollows()
+	{
+		CalmLevel();
+		Transform player = ThePlayer.transform;
+		Animator legs = ThePlayer.GetLowerbodyAnimator();
+		Input.SetAxis("Horizontal", 1);
+		Engine.Run(1);
+		Assert.InRange(player.position.x, 1.4f, 1.6f);
+		Assert.InRange(player.rotation.eulerAngles.y, 89, 91);
+		Assert.Equal("Player_Run", legs.state);
+		Assert.True(Object("Camera").transform.position.x > 1);
+
+		ThePlayer.mJointList[0].connectedBody = new GameObject("Body", typeof(Rigidbody)).GetComponent<Rigidbody>();
+		ThePlayer.mJointList[1].connectedBody = ThePlayer.mJointList[0].connectedBody;
+		float x = player.position.x;
+		Engine.Run(1);
+		Assert.InRange(player.position.x - x, 0.7f, 0.8f);
+
+		Input.SetAxis("Horizontal", 0);
+		Engine.Run(0.2f);
+		Assert.Equal("Player_Idle", legs.state);
+		player.position = new Vector3(0, 3, 0);
+		Engine.Run(1);
+		Assert.InRange(player.position.y, 0.1f, 2.9f);
+		Engine.Run(2);
+		Assert.Equal(0f, player.position.y);
+	}
+
+	[Fact]
+	public void CameraShakeFadesAway()
+	{
+		CalmLevel();
+		var camera = Object("Camera").GetComponent<CameraController>();
+		camera.ShakeCamera(3);
+		Engine.Frame();
+		Assert.Equal(2f, camera.camShake, 3);
+		Engine.Run(0.5f);
+		Assert.True(camera.camShake < 0.001f);
+	}
+
+	[Fact]
+	public void TouchStickMovesThePlayerAndTheTouchButtonsPunchAndGrab()
+	{
+		Scenes.Start("Intro");
+		SceneManager.LoadScene("Level01");
+		Engine.Frame();
+		Transform knob = Object("Movestick").transform;
+		Input.SetTouch(new Touch { fingerId = 0, position = new Vector2(200, 200), phase = TouchPhase.Began });
+		Engine.Frame();
+		Input.SetTouch(new Touch { fingerId = 0, position = new Vector2(300, 200), phase = TouchPhase.Moved });
+		Engine.Run(1);
+		Assert.Equal(new Vector3(250, 200, 0), knob.position);
+		Assert.True(ThePlayer.transform.position.x > 1);
+		Input.SetTouch(new Touch { fingerId = 0, position = new Vector2(300, 200), phase = TouchPhase.Ended });
+		Engine.Frame();
+		Assert.Equal(new Vector3(200, 200, 0), knob.position);
+
+		Object("Crate1").transform.position = ThePlayer.transform.position + ThePlayer.transform.forward * 1.2f;
+		Engine.Frame();
+		Assert.Contains("sfx_punch", Output(() => { Object("AButton").GetComponent<AButton>().OnPress(); Engine.Run(1); }));
+		Object("BButton").GetComponent<BButton>().OnPress();
+		Assert.Equal("Holder", Object("Crate1").transform.parent.name);
+	}
+
+	[Fact]
+	public void AttackPunchesWhatIsInTheHitBoxScoresFillsRageAndSounds()
+	{
+		CalmLevel();
+		Input.PressButton("Attack");
+		string output = Output(() => Engine.Run(1));
+		Assert.Contains("[audio] Player: sfx_punch_soft", output);
+		Assert.Equal("Score: 10", Get<Text>("ScoreText").text);
+		float rage = ThePlayer.mPlayerCombat.mRageMeter;
+		Assert.Contains(rage, new[] { 5 * 0.25f, 7.5f * 0.25f });
+		Assert.Equal(1300 + 300 * rage / 15, Object("RageFill").transform.position.x, 2);
+		Assert.InRange(Get<MeshRenderer>("Crate1").material.color.g, 0.9f, 1);
+		Assert.Equal(new Vector3(0, 0, 1.2f), Object("Crate1").transform.position);
+	}
+
+	[Fact]
+	public void GrabTakesTheNearestPropIntoTheHandAndAttackThrowsIt()
+	{
+		CalmLevel();
+		Object("Crate2").transform.position = new Vector3(0.5f, 0, 1.5f);
+		Input.PressButton("Grab");
+		Engine.Frame();
+		GameObject crate = Object("Crate1");
+		Assert.Equal("Holder", crate.transform.parent.name);
+		Assert.Equal(LayerMask.NameToLayer("PlayerIsHolding"), crate.layer);
+		Assert.True(crate.GetComponent<Rigidbody>().isKinematic);
+
+		Input.PressButton("Attack");
+		Engine.Frame();
+		Assert.Equal("Holder", crate.transform.parent.name);
+		Engine.Run(0.5f);
+		Input.PressButton("Attack");
+		Engine.Frame();
+		Assert.Null(crate.transform.parent);
+		Assert.Equal(LayerMask.NameToLayer("DamageableProp"), crate.layer);
+		Assert.Equal(new Vector3(0, 1, 10), crate.GetComponent<Rigidbody>().velocity);
+		Assert.Equal("Player_Throw", ThePlayer.GetComponent<Animator>().state);
+		Engine.Run(1);
+		Assert.True(crate.transform.position.z > 5);
+	}
+
+	[Fact]
+	public void DamageTintsTheObjectLaunchesItAndItsLayerResetsWhenStill()
+	{
+		CalmLevel();
+		var crate = Get<PhysicsDamageObject>("Crate3");
+		crate.Damage(crate.transform.position - Vector3.forward, 10);
+		Material material = Get<MeshRenderer>("Crate3").material;
+		Assert.Equal(Color.red, material.color);
+		Assert.True(Object("Camera").GetComponent<CameraController>().camShake >= 0.25f);
+		Engine.Frame();
+		Assert.Equal(new Vector3(0, 5, 5), crate.GetComponent<Rigidbody>().velocity + new Vector3(0, 9.81f / 60, 0));
+		Engine.Run(1.5f);
+		Assert.InRange(material.color.g, 0.9f, 1);
+
+		crate.ForceFlying(new Vector3(0, 1, 8));
+		crate.ReturnToNormalLayerWhenStill();
+		Engine.Run(0.1f);
+		Assert.Equal(LayerMask.NameToLayer("DamageableProp"), crate.gameObject.layer);
+		Engine.Run(0.5f);
+		Assert.Equal(LayerMask.NameToLayer("Default"), crate.gameObject.layer);
+	}
+
+	[Fact]
+	public void CoworkersTakeTheirModesMaterialsTargetsAndGaits()
+	{
+		Scenes.Start("Level01");
+		Engine.Frame();
+		EnemyBehaviour[] coworkers = Coworkers;
+		foreach (AIController.AIMode mode in System.Enum.GetValues(typeof(AIController.AIMode)))
+			Assert.Contains(coworkers, c => c.mAIController.mState == mode);
+		Vector3[] fleeSpots = LevelManager.instance.enemyFleeSpots.Select(s => s.transform.position).ToArray();
+		foreach (EnemyBehaviour coworker in coworkers)
+		{
+			AIController.AIMode mode = coworker.mAIController.mState;
+			string face = mode == AIController.AIMode.AGGRESSIVE ? "NPCFaceMat2" : mode == AIController.AIMode.FLEEING ? "NPCFaceMat1" : "NPCFaceMat3";
+			Assert.Equal(face, coworker.mFace.GetComponent<Renderer>().sharedMaterial.name);
+			Assert.StartsWith("NPCHairMat", coworker.mHair.sharedMaterial.name);
+			Assert.StartsWith("NPCBodyMat", coworker.GetComponentsInChildren<Renderer>().First(r => r.name == "GeorgeRigScene_Body").sharedMaterial.name);
+			Assert.Equal(mode == AIController.AIMode.AGGRESSIVE ? "NPC_Walking" : "NPC_Run", coworker.GetComponent<Animator>().state);
+			if (mode == AIController.AIMode.AGGRESSIVE) Assert.Equal(ThePlayer.transform.position, coworker.mAIController.target);
+			if (mode == AIController.AIMode.FLEEING) Assert.Contains(coworker.mAIController.target, fleeSpots);
+		}
+	}
+
+	[Fact]
+	public void AnAggressiveCoworkerTacklesAndLatchesOntoThePlayer()
+	{
+		Scenes.Start("Loading");
+		SceneManager.LoadScene("Level01");
+		Engine.Frame();
+		LevelManager.instance.StopAllCoroutines();
+		EnemyBehaviour tackler = Coworkers.First(c => c.GetComponent<AIController>().mState == AIController.AIMode.AGGRESSIVE);
+		foreach (EnemyBehaviour other in Coworkers.Where(c => c != tackler)) UnityEngine.Object.Destroy(other.gameObject);
+		tackler.transform.position = new Vector3(3, 0, 0);
+		Engine.Frame();
+		Assert.Equal("NPC_Tackle_Jump", tackler.GetComponent<Animator>().state);
+		Assert.Equal(LayerMask.NameToLayer("DontCollide"), tackler.gameObject.layer);
+		Assert.Equal(5f, tackler.GetComponent<NavMeshAgent>().speed);
+
+		string output = Output(() => Engine.Run(0.5f));
+		Assert.Contains("[audio] Player: player_hit_soft", output);
+		Assert.Contains("[audio] Coworker(Clone): npc_hard", output);
+		Assert.Equal(2, ThePlayer.NumAttachedBodies());
+		Assert.Equal(tackler.mArmJoints[0].GetComponent<Rigidbody>(), ThePlayer.mJointList[0].connectedBody);
+		Assert.False(tackler.GetComponent<Animator>().enabled);
+		Assert.False(tackler.GetComponent<Collider>().enabled);
+		Assert.Equal("Score: 80", Get<Text>("ScoreText").text);
+		Assert.Equal(1, output.Split("player_hit").Length - 1);
+	}
+
+	[Fact]
+	public void PunchesHurtCoworkersAndAPunchDuringTheTackleKills()
+	{
+		CalmLevel();
+		var coworker = (EnemyBehaviour)Object("SpawnPointDoor1").GetComponent<SpawnPointDoor>().Spawn(LevelManager.instance.enemyPrefab);
+		coworker.transform.position = coworker.GetComponent<AIController>().target = new Vector3(0, 0, 1.5f);
+		coworker.GetComponent<AIController>().mState = AIController.AIMode.PASSIVE;
+		Object("Crate1").transform.position = new Vector3(10, 0, 10);
+		Engine.Frame();
+		Input.PressButton("Attack");
+		string output = Output(() => Engine.Run(0.3f));
+		Assert.Contains("[audio] Coworker(Clone): npc_soft", output);
+		Assert.StartsWith("NPC_Hit", coworker.GetComponent<Animator>().state);
+		Assert.Equal("Score: 20", Get<Text>("ScoreText").text);
+
+		coworker.mAIController.mState = AIController.AIMode.AGGRESSIVE;
+		Engine.Frame();
+		Assert.Equal("NPC_Tackle_Jump", coworker.GetComponent<Animator>().state);
+		coworker.Damage(ThePlayer.transform.position, 5);
+		Engine.Frame();
+		Assert.False(coworker.GetComponent<Animator>().enabled);
+		Assert.True(coworker.GetComponent<Rigidbody>().velocity.magnitude > 1);
+		Assert.Equal("Score: " + (20 + 40 * 2 + 40 * 3), Get<Text>("ScoreText").text);
+		Engine.Run(1);
+		Assert.Equal(0, ThePlayer.NumAttachedBodies());
+	}
+
+	[Fact]
+	public void AFastPropSplattersBloodOnACoworker()
+	{
+		CalmLevel();
+		var coworker = (EnemyBehaviour)Object("SpawnPointDoor1").GetComponent<SpawnPointDoor>().Spawn(LevelManager.instance.enemyPrefab);
+		coworker.transform.position = coworker.GetComponent<AIController>().target = new Vector3(-3, 0, 8);
+		coworker.GetComponent<AIController>().mState = AIController.AIMode.PASSIVE;
+		Engine.Frame();
+		Get<PhysicsDamageObject>("Crate3").ForceFlying(new Vector3(0, 2, 10));
+		string output = Output(() => Engine.Run(0.5f));
+		Assert.Contains("[audio] Coworker(Clone): npc_soft", output);
+		Assert.NotNull(Object("BloodSplatter(Clone)"));
+		Assert.InRange(Object("BloodSplatter(Clone)").transform.position.z, 7, 8);
+	}
+
+	[Fact]
+	public void GrabbedCoworkersRagdollAndStandupRightsThem()
+	{
+		CalmLevel();
+		var coworker = (EnemyBehaviour)Object("SpawnPointDoor1").GetComponent<SpawnPointDoor>().Spawn(LevelManager.instance.enemyPrefab);
+		Engine.Frame();
+		coworker.Grab();
+		var body = coworker.GetComponent<Rigidbody>();
+		Assert.False(body.useGravity || body.detectCollisions || body.isKinematic);
+		Assert.False(coworker.mArmJoints[0].GetComponent<Rigidbody>().isKinematic);
+		Assert.False(coworker.GetComponent<Animator>().enabled);
+		coworker.Release();
+		Assert.True(body.useGravity && body.detectCollisions);
+
+		coworker.transform.rotation = Quaternion.Euler(90, 0, 0);
+		coworker.StartCoroutine(coworker.Standup());
+		Engine.Run(0.5f);
+		Assert.True(coworker.GetComponent<Animator>().enabled);
+		Assert.InRange(coworker.transform.rotation.eulerAngles.x, 40, 50);
+		Engine.Run(0.6f);
+		Assert.Equal(0f, coworker.transform.rotation.eulerAngles.x);
+		Assert.True(coworker.GetComponent<NavMeshAgent>().enabled);
+	}
+}
