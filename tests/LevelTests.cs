@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static Play;
@@ -78,7 +77,7 @@ public class LevelTests
 	public void TouchStickMovesThePlayerAndTheTouchButtonsPunchAndGrab()
 	{
 		Scenes.Start("Intro");
-		SceneManager.LoadScene("Level01");
+		UnityEngine.SceneManagement.SceneManager.LoadScene("Level01");
 		Engine.Frame();
 		Transform knob = Object("Movestick").transform;
 		Input.SetTouch(new Touch { fingerId = 0, position = new Vector2(200, 200), phase = TouchPhase.Began });
@@ -187,7 +186,7 @@ public class LevelTests
 	public void AnAggressiveCoworkerTacklesAndLatchesOntoThePlayer()
 	{
 		Scenes.Start("Loading");
-		SceneManager.LoadScene("Level01");
+		UnityEngine.SceneManagement.SceneManager.LoadScene("Level01");
 		Engine.Frame();
 		LevelManager.instance.StopAllCoroutines();
 		EnemyBehaviour tackler = Coworkers.First(c => c.GetComponent<AIController>().mState == AIController.AIMode.AGGRESSIVE);
@@ -273,5 +272,171 @@ public class LevelTests
 		Engine.Run(0.6f);
 		Assert.Equal(0f, coworker.transform.rotation.eulerAngles.x);
 		Assert.True(coworker.GetComponent<NavMeshAgent>().enabled);
+	}
+
+	[Fact]
+	public void AFullRageMeterRecordsTheScreamFreesTheBodiesAndSetsOffTheShockblast()
+	{
+		CalmLevel();
+		AudioClip scream = AudioClip.Create("scream", 88200, 1, 44100, false);
+		scream.SetData(Enumerable.Repeat(0.5f, 88200).ToArray(), 0);
+		Microphone.Plug("Microphone", scream);
+		ThePlayer.mJointList[0].connectedBody = Object("Crate4").GetComponent<Rigidbody>();
+		ThePlayer.mPlayerCombat.mRageMeter = 14.9f;
+		Input.PressButton("Attack");
+		Engine.Run(0.5f);
+		GameObject shout = UnityEngine.Object.FindObjectOfType<GameUI>().mShoutInfo;
+		Assert.True(shout.activeSelf);
+		Input.PressButton("Attack");
+		Assert.DoesNotContain("sfx_punch", Output(() => Engine.Run(1.4f)));
+		Assert.Equal(1, ThePlayer.NumAttachedBodies());
+
+		Engine.Run(0.4f);
+		Assert.False(shout.activeSelf);
+		Assert.Equal(0, ThePlayer.NumAttachedBodies());
+		Transform blast = Object("Blast").transform;
+		Assert.True(blast.localScale.x > 1);
+		Assert.True(blast.GetComponent<MeshRenderer>().material.color.a < 1);
+		Engine.Run(0.4f);
+		Assert.NotEqual(new Vector3(3, 0, 3), Object("Crate2").transform.position);
+		Engine.Run(0.5f);
+		Assert.Null(Object("Blast"));
+	}
+
+	[Fact]
+	public void MoreThanFourLatchedBodiesKillThePlayerZeroTheScoreAndLoadLoading()
+	{
+		CalmLevel();
+		var holder = UnityEngine.Object.FindObjectOfType<PersistentScoreHolder>();
+		holder.currentScore = 500;
+		Rigidbody arm = new GameObject("Arm", typeof(Rigidbody)).GetComponent<Rigidbody>();
+		for (int i = 0; i < 4; i++) ThePlayer.mJointList[i].connectedBody = arm;
+		Assert.DoesNotContain("playerGruntDeath", Output(() => Engine.Frame()));
+		ThePlayer.mJointList[4].connectedBody = arm;
+		string output = Output(() => Engine.Run(1.9f));
+		Assert.Equal(1, output.Split("[audio] Player: playerGruntDeath0").Length - 1);
+		Assert.Equal(0, holder.currentScore);
+		Assert.Equal("Level01", Scene);
+		Engine.Run(0.2f);
+		Assert.Equal("Loading", Scene);
+	}
+
+	[Fact]
+	public void TheClockCountsDownInMinutesAndPaddedSecondsAndKillsThePlayerAtZero()
+	{
+		CalmLevel();
+		Engine.Run(20);
+		Assert.Equal("1:09", Get<Text>("Clock").text);
+		Engine.Run(60);
+		Assert.Equal("0:09", Get<Text>("Clock").text);
+		Assert.Contains("playerGruntDeath", Output(() => Engine.Run(10)));
+		Assert.Null(Object("Clock"));
+	}
+
+	[Fact]
+	public void TheScorePulsesAndIsKeptIntoTheNextLevel()
+	{
+		CalmLevel();
+		Text score = Get<Text>("ScoreText");
+		UnityEngine.Object.FindObjectOfType<Scoreboard>().AddScore(ScoreType.HIT_COWORKER);
+		Assert.Equal("Score: 20", score.text);
+		Assert.Equal(1.5f, score.transform.localScale.x);
+		Engine.Run(1);
+		Assert.InRange(score.transform.localScale.x, 1, 1.01f);
+		Input.PressKey(KeyCode.F7);
+		Engine.Run(0.1f);
+		Assert.Equal("Level02", Scene);
+		UnityEngine.Object.FindObjectOfType<Scoreboard>().AddScore(ScoreType.HIT_OBJECT);
+		Assert.Equal("Score: 30", Get<Text>("ScoreText").text);
+	}
+
+	/// <summary>Crate3 flies into Crate2 at the given speed; what Crate3 sounds.</summary>
+	static string Impact(float speed)
+	{
+		Object("Crate3").transform.position = new Vector3(1.95f, 0.5f, 3);
+		Get<PhysicsDamageObject>("Crate3").ForceFlying(new Vector3(speed, 0, 0));
+		return Output(() => Engine.Run(0.2f));
+	}
+
+	[Fact]
+	public void CollisionsSoundByImpactSpeed()
+	{
+		CalmLevel();
+		string hard = Impact(6);
+		Assert.Contains("[audio] Crate3: wood_hard", hard);
+		Assert.Contains("[audio] Crate2: wood_hard", hard);
+	}
+
+	[Fact]
+	public void DoorsOpenWhileACharacterIsInsideAndCloseAfter()
+	{
+		CalmLevel();
+		Transform door1 = Object("Door1").transform, door2 = Object("Door2").transform;
+		ThePlayer.transform.position = new Vector3(0, 0, -8);
+		Engine.Run(1);
+		Assert.InRange(door1.rotation.eulerAngles.y, 89, 90.1f);
+		Assert.InRange(door2.rotation.eulerAngles.y, 269.9f, 271);
+		ThePlayer.transform.position = Vector3.zero;
+		Engine.Run(1);
+		Assert.InRange(door1.rotation.eulerAngles.y, 0, 1);
+	}
+
+	[Fact]
+	public void TheExitBoxAndF7LoadTheNextLevelAndLevel05WrapsToLevel01()
+	{
+		CalmLevel();
+		ThePlayer.transform.position = new Vector3(0, 0, 20);
+		Engine.Run(0.1f);
+		Assert.Equal("Level02", Scene);
+		Input.PressKey(KeyCode.F7);
+		Engine.Run(0.1f);
+		Assert.Equal("Level03", Scene);
+		CalmLevel("Level05");
+		Input.PressKey(KeyCode.F7);
+		Engine.Run(0.1f);
+		Assert.Equal("Level01", Scene);
+	}
+
+	[Fact]
+	public void KeptObjectsOutliveTheIntoAndTheShadowFollowsFlat()
+	{
+		Scenes.Start("Intro");
+		UnityEngine.SceneManagement.SceneManager.LoadScene("Level01");
+		Engine.Frame();
+		Assert.Null(Object("Emoji"));
+		Assert.NotNull(Object("Music"));
+		Assert.NotNull(Object("AndroidUI"));
+		Assert.NotNull(Object("PersistentScoreHolder"));
+		Assert.Equal(ThePlayer.GetComponent<Animator>(), ThePlayer.GetComponent<HumanoidAnimator>().mAnimator);
+
+		Input.SetAxis("Horizontal", 1);
+		Engine.Run(0.5f);
+		Transform shadow = Object("ShadowProjector").transform;
+		Assert.Equal(ThePlayer.transform.position.x, shadow.position.x, 3);
+		Assert.Equal(new Vector3(1.5f, 1.5f, 0), new Vector3(1.5f, shadow.position.y, shadow.position.z));
+		Assert.InRange(ThePlayer.transform.rotation.eulerAngles.y, 80, 90);
+		Assert.Equal(new Vector3(0, -1, 0), shadow.forward);
+	}
+
+	[Fact]
+	public void TheHitBoxTracksWhatEntersAndLeavesItAndTheJointsFillInOrder()
+	{
+		CalmLevel();
+		PlayerCombat combat = ThePlayer.mPlayerCombat;
+		Collider crate = Get<Collider>("Crate1");
+		Assert.True(combat.IsIntersecting(crate));
+		Assert.Equal(new[] { crate }, combat.ListIntersectedObjectsOfType(typeof(PhysicsDamageObject)));
+		crate.transform.position = new Vector3(10, 0, 10);
+		Engine.Frame();
+		Assert.False(combat.IsIntersecting(crate));
+
+		Rigidbody body = crate.GetComponent<Rigidbody>();
+		Assert.Equal(ThePlayer.mJointList[0], ThePlayer.GetRandomAttachableJoint());
+		ThePlayer.mJointList[0].connectedBody = body;
+		ThePlayer.mJointList[2].connectedBody = body;
+		Assert.Equal(ThePlayer.mJointList[1], ThePlayer.GetRandomAttachableJoint());
+		Assert.Equal(2, ThePlayer.NumAttachedBodies());
+		ThePlayer.ReleaseAllAttachedBodies();
+		Assert.Equal(0, ThePlayer.NumAttachedBodies());
 	}
 }

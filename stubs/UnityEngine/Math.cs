@@ -76,7 +76,7 @@ namespace UnityEngine
 				float m12 = 2 * (y * z - x * w), m02 = 2 * (x * z + y * w), m22 = 1 - 2 * (x * x + y * y);
 				float m10 = 2 * (x * y + z * w), m11 = 1 - 2 * (x * x + z * z);
 				float d = 180f / MathF.PI;
-				return new Vector3(Wrap(MathF.Asin(Math.Clamp(-m12, -1f, 1f)) * d), Wrap(MathF.Atan2(m02, m22) * d), Wrap(MathF.Atan2(m10, m11) * d));
+				return new Vector3(Wrap(MathF.Atan2(-m12, MathF.Sqrt(m02 * m02 + m22 * m22)) * d), Wrap(MathF.Atan2(m02, m22) * d), Wrap(MathF.Atan2(m10, m11) * d));
 			}
 		}
 		static float Wrap(float a) { a %= 360f; a = a < 0 ? a + 360f : a; return a > 359.995f || a == 0 ? 0 : a; }
