@@ -350,14 +350,6 @@ public class LevelTests
 		Assert.Equal("Score: 30", Get<Text>("ScoreText").text);
 	}
 
-	/// <summary>Crate3 flies into Crate2 at the given speed; what Crate3 sounds.</summary>
-	static string Impact(float speed)
-	{
-		Object("Crate3").transform.position = new Vector3(1.95f, 0.5f, 3);
-		Get<PhysicsDamageObject>("Crate3").ForceFlying(new Vector3(speed, 0, 0));
-		return Output(() => Engine.Run(0.2f));
-	}
-
 	[Fact]
 	public void CollisionsSoundByImpactSpeed()
 	{

@@ -35,4 +35,12 @@ static class Play
 		foreach (EnemyBehaviour enemy in UnityEngine.Object.FindObjectsOfType<EnemyBehaviour>()) UnityEngine.Object.Destroy(enemy.gameObject);
 		Engine.Frame();
 	}
+
+	/// <summary>Crate3 flies sideways into Crate2 at the given speed; what the game wrote meanwhile.</summary>
+	public static string Impact(float speed)
+	{
+		Object("Crate3").transform.position = new Vector3(1.95f, 0.5f, 3);
+		Get<PhysicsDamageObject>("Crate3").ForceFlying(new Vector3(speed, 0, 0));
+		return Output(() => Engine.Run(0.2f));
+	}
 }
