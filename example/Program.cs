@@ -64,21 +64,22 @@ public static class Program
 	{
 		Scene scene = SceneManager.GetActiveScene();
 		Console.WriteLine($"scene {scene.name} ({scene.buildIndex}) at {Time.time:0.00} s");
-		GameObject[] roots = scene.GetRootGameObjects();
-		if (name == null)
-		{
-			foreach (GameObject root in roots) ShowTree(root.transform, "");
-			return true;
-		}
-		GameObject found = roots.SelectMany(r => r.GetComponentsInChildren<Transform>()).Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
-		if (found) ShowObject(found, "");
-		return found;
+		int shown = 0;
+		foreach (GameObject root in scene.GetRootGameObjects()) shown += ShowTree(root.transform, "", name);
+		return name == null || shown > 0;
 	}
 
-	static void ShowTree(Transform t, string indent)
+	/// <summary>Every object of the tree, or those of that name, inactive ones too.</summary>
+	static int ShowTree(Transform t, string indent, string name)
 	{
-		ShowObject(t.gameObject, indent);
-		for (int i = 0; i < t.childCount; i++) ShowTree(t.GetChild(i), indent + "  ");
+		int shown = 0;
+		if (name == null || t.name == name)
+		{
+			ShowObject(t.gameObject, name == null ? indent : "");
+			shown++;
+		}
+		for (int i = 0; i < t.childCount; i++) shown += ShowTree(t.GetChild(i), indent + "  ", name);
+		return shown;
 	}
 
 	/// <summary>Position, rotation, scale, layer, active, and the text, sprite alpha and animator state where there are any.</summary>
