@@ -205,7 +205,6 @@ namespace UnityEngine
 	{
 		public static float deltaTime => 1f / 60f;
 		public static float time => (float)Engine.sTime;
-		public static int frameCount => Engine.sFrame;
 	}
 
 	public static class Screen
@@ -217,7 +216,6 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static void LoadLevel(string name) => SceneManager.LoadScene(name);
-		public static void LoadLevel(int index) => SceneManager.LoadScene(index);
 	}
 
 	public static class Debug
@@ -233,7 +231,6 @@ namespace UnityEngine
 		static readonly string[] sLayers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "DamageableProp", "Player", "PlayerIsHolding", "DontCollide" };
 		/// <summary>Unity's built-in layers and the project's own; -1 for any other name.</summary>
 		public static int NameToLayer(string layerName) => string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(sLayers, layerName);
-		public static string LayerToName(int layer) => layer >= 0 && layer < sLayers.Length ? sLayers[layer] : "";
 	}
 
 	public static class Resources

@@ -84,7 +84,6 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f;
 		public void Play() => Report(name, clip);
 		public void PlayOneShot(AudioClip clip) => Report(name, clip);
 		public void PlayOneShot(AudioClip clip, float volumeScale) => Report(name, clip);
@@ -123,7 +122,6 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		public Material sharedMaterial;
 		bool mOwnMaterial;
 		/// <summary>The renderer's own copy of its material, made at the first read, as in Unity.</summary>

@@ -27,7 +27,6 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) => !(o is null) && !o.mDestroyed;
 		public override bool Equals(object o) => base.Equals(o);
 		public override int GetHashCode() => base.GetHashCode();
-		public override string ToString() => name;
 
 		/// <summary>At the end of the frame, or after the delay; a GameObject takes its children and components along.</summary>
 		public static void Destroy(Object obj, float t = 0f)
@@ -65,7 +64,6 @@ namespace UnityEngine
 			AddComponent(components.Contains(typeof(RectTransform)) ? typeof(RectTransform) : typeof(Transform));
 			foreach (Type t in components.Where(t => t != typeof(RectTransform))) AddComponent(t);
 		}
-		public GameObject gameObject => this;
 		public bool activeSelf => mActive;
 		public bool activeInHierarchy => mActive && !mDestroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		internal bool IsAsset => transform.root.gameObject.mAsset;

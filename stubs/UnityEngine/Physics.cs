@@ -90,8 +90,6 @@ namespace UnityEngine
 		public Collider collider;
 		public Vector3 relativeVelocity;
 		public ContactPoint[] contacts;
-		public GameObject gameObject => collider.gameObject;
-		public Rigidbody rigidbody => collider.attachedRigidbody;
 	}
 
 	public static class Physics
