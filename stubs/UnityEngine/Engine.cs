@@ -42,9 +42,9 @@ namespace UnityEngine
 			Input.BeginFrame();
 			if (sPendingScene >= 0) Load();
 			sPhase++;
-			foreach (MonoBehaviour b in Live<MonoBehaviour>().Where(b => b.enabled && b.mAwoken && !b.mStarted))
+			// Each is checked as it comes up: an earlier Start may have started, destroyed or deactivated it.
+			foreach (MonoBehaviour b in Live<MonoBehaviour>().Where(b => b.enabled && b.mAwoken && !b.mStarted && b.InScene))
 			{
-				if (!b.InScene || b.mStarted) continue;
 				b.mStarted = true;
 				Send(b, "Start");
 			}
@@ -52,8 +52,7 @@ namespace UnityEngine
 			Physics.Step();
 			Resume(co => co.mWait is WaitForFixedUpdate);
 			sPhase++;
-			foreach (MonoBehaviour b in Live<MonoBehaviour>().Where(b => b.mStarted))
-				if (b.isActiveAndEnabled) Send(b, "Update");
+			foreach (MonoBehaviour b in Live<MonoBehaviour>().Where(b => b.mStarted && b.isActiveAndEnabled)) Send(b, "Update");
 			foreach (Animator a in Live<Animator>()) if (a.isActiveAndEnabled) a.Step(Time.deltaTime);
 			sPhase++;
 			Resume(co => co.mFrame < sFrame && (co.mWait is WaitForSeconds ? sTime >= co.mResumeAt - 1e-6 : !(co.mWait is YieldInstruction)));
