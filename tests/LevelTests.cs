@@ -390,7 +390,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void KeptObjectsOutliveTheIntoAndTheShadowFollowsFlat()
+	public void KeptObjectsOutliveTheIntroAndTheShadowStaysFlatAbove()
 	{
 		Scenes.Start("Intro");
 		UnityEngine.SceneManagement.SceneManager.LoadScene("Level01");
