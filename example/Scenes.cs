@@ -2,7 +2,6 @@
 // scene's objects are built here in code, wired as the scripts' fields expect, with blank
 // placeholders for art and sound.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -10,30 +9,25 @@ using UnityEngine.UI;
 
 public static class Scenes
 {
-	public static readonly string[] BuildList = { "Intro", "Level01", "Level02", "Level03", "Level04", "Level05", "Instructions", "StudioScreen", "TitleScreen", "Loading" };
-
 	/// <summary>A fresh engine with the build list, loading the scene in the first frame.</summary>
 	public static void Start(string scene)
 	{
 		Engine.Reset();
-		foreach (string name in BuildList)
-		{
-			if (name == "Intro") SceneManager.AddToBuild(name, BuildIntro);
-			else if (name.StartsWith("Level")) SceneManager.AddToBuild(name, BuildLevel);
-			else if (name == "Instructions") SceneManager.AddToBuild(name, () => Make("Instructions", null, typeof(Instructions)));
-			else if (name == "StudioScreen") SceneManager.AddToBuild(name, BuildStudioScreen);
-			else if (name == "TitleScreen") SceneManager.AddToBuild(name, BuildTitleScreen);
-			else SceneManager.AddToBuild(name, BuildLoading);
-		}
+		SceneManager.AddToBuild("Intro", BuildIntro);
+		for (int i = 1; i <= 5; i++) SceneManager.AddToBuild("Level0" + i, BuildLevel);
+		SceneManager.AddToBuild("Instructions", () => Make("Instructions", null, typeof(Instructions)));
+		SceneManager.AddToBuild("StudioScreen", BuildStudioScreen);
+		SceneManager.AddToBuild("TitleScreen", BuildTitleScreen);
+		SceneManager.AddToBuild("Loading", BuildLoading);
 		SceneManager.LoadScene(scene);
 		Engine.Frame();
 	}
 
+	/// <summary>Only called while a scene is being built, so the components wake once the whole scene stands.</summary>
 	static GameObject Make(string name, Transform parent, params Type[] components)
 	{
-		var go = new GameObject(name, Array.IndexOf(components, typeof(RectTransform)) >= 0 ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
+		var go = new GameObject(name, components);
 		go.transform.SetParent(parent);
-		foreach (Type type in components) if (type != typeof(RectTransform)) go.AddComponent(type);
 		return go;
 	}
 	static GameObject At(this GameObject go, float x, float y, float z = 0)
