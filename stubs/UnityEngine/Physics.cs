@@ -115,6 +115,7 @@ namespace UnityEngine
 			foreach (NavMeshAgent agent in Engine.Live<NavMeshAgent>()) agent.Step(dt);
 
 			Collider[] colliders = Engine.Live<Collider>().Where(c => c.enabled && (c.attachedRigidbody?.detectCollisions ?? true)).ToArray();
+			var taking = new HashSet<Collider>(colliders);
 			var now = new HashSet<(Collider, Collider)>();
 			for (int i = 0; i < colliders.Length; i++)
 			{
@@ -138,7 +139,7 @@ namespace UnityEngine
 			}
 			foreach (var (a, b) in sPairs)
 			{
-				if (now.Contains((a, b)) || !(a.isTrigger || b.isTrigger) || !colliders.Contains(a) || !colliders.Contains(b)) continue;
+				if (now.Contains((a, b)) || !(a.isTrigger || b.isTrigger) || !taking.Contains(a) || !taking.Contains(b)) continue;
 				Engine.SendToObject(a.gameObject, "OnTriggerExit", b);
 				Engine.SendToObject(b.gameObject, "OnTriggerExit", a);
 			}
