@@ -208,13 +208,20 @@ public class LevelTests
 		Assert.Equal(1, output.Split("player_hit").Length - 1);
 	}
 
+	/// <summary>A passive coworker from the level's own spawn door, standing at the given place.</summary>
+	static EnemyBehaviour StandingCoworker(Vector3 at)
+	{
+		var coworker = (EnemyBehaviour)Object("SpawnPointDoor1").GetComponent<SpawnPointDoor>().Spawn(LevelManager.instance.enemyPrefab);
+		coworker.transform.position = coworker.GetComponent<AIController>().target = at;
+		coworker.GetComponent<AIController>().mState = AIController.AIMode.PASSIVE;
+		return coworker;
+	}
+
 	[Fact]
 	public void PunchesHurtCoworkersAndAPunchDuringTheTackleKills()
 	{
 		CalmLevel();
-		var coworker = (EnemyBehaviour)Object("SpawnPointDoor1").GetComponent<SpawnPointDoor>().Spawn(LevelManager.instance.enemyPrefab);
-		coworker.transform.position = coworker.GetComponent<AIController>().target = new Vector3(0, 0, 1.5f);
-		coworker.GetComponent<AIController>().mState = AIController.AIMode.PASSIVE;
+		EnemyBehaviour coworker = StandingCoworker(new Vector3(0, 0, 1.5f));
 		Object("Crate1").transform.position = new Vector3(10, 0, 10);
 		Engine.Frame();
 		Input.PressButton("Attack");
@@ -239,9 +246,7 @@ public class LevelTests
 	public void AFastPropSplattersBloodOnACoworker()
 	{
 		CalmLevel();
-		var coworker = (EnemyBehaviour)Object("SpawnPointDoor1").GetComponent<SpawnPointDoor>().Spawn(LevelManager.instance.enemyPrefab);
-		coworker.transform.position = coworker.GetComponent<AIController>().target = new Vector3(-3, 0, 8);
-		coworker.GetComponent<AIController>().mState = AIController.AIMode.PASSIVE;
+		EnemyBehaviour coworker = StandingCoworker(new Vector3(-3, 0, 8));
 		Engine.Frame();
 		Get<PhysicsDamageObject>("Crate3").ForceFlying(new Vector3(0, 2, 10));
 		string output = Output(() => Engine.Run(0.5f));
@@ -254,7 +259,7 @@ public class LevelTests
 	public void GrabbedCoworkersRagdollAndStandupRightsThem()
 	{
 		CalmLevel();
-		var coworker = (EnemyBehaviour)Object("SpawnPointDoor1").GetComponent<SpawnPointDoor>().Spawn(LevelManager.instance.enemyPrefab);
+		EnemyBehaviour coworker = StandingCoworker(new Vector3(-12, 0, 12));
 		Engine.Frame();
 		coworker.Grab();
 		var body = coworker.GetComponent<Rigidbody>();
