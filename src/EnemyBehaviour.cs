@@ -236,6 +236,10 @@ public class EnemyBehaviour : EnemyEntity
         if (mIsRagdoll)
         {
             mDownTimer -= Time.deltaTime;
+            if (mDownTimer <= 0 && !mStandupCoroutineIsRunning)
+            {
+                StartCoroutine(Standup());
+            }
         }
     }
 	void SetCollision(bool x)

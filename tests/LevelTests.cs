@@ -206,6 +206,9 @@ public class LevelTests
 		Assert.False(tackler.GetComponent<Collider>().enabled);
 		Assert.Equal("Score: 80", Get<Text>("ScoreText").text);
 		Assert.Equal(1, output.Split("player_hit").Length - 1);
+		Engine.Run(2.5f);
+		Assert.Equal(2, ThePlayer.NumAttachedBodies());
+		Assert.False(tackler.GetComponent<Animator>().enabled);
 	}
 
 	/// <summary>A passive coworker from the level's own spawn door, standing at the given place.</summary>
@@ -256,27 +259,36 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void GrabbedCoworkersRagdollAndStandupRightsThem()
+	public void GrabbedCoworkersRagdollAndAKnockedDownOneStandsUpTwoSecondsLaterAndWalksBack()
 	{
 		CalmLevel();
-		EnemyBehaviour coworker = StandingCoworker(new Vector3(-12, 0, 12));
+		EnemyBehaviour grabbed = StandingCoworker(new Vector3(-12, 0, 12));
+		EnemyBehaviour coworker = StandingCoworker(new Vector3(0.4f, 0, 5));
 		Engine.Frame();
-		coworker.Grab();
-		var body = coworker.GetComponent<Rigidbody>();
+		grabbed.Grab();
+		var body = grabbed.GetComponent<Rigidbody>();
 		Assert.False(body.useGravity || body.detectCollisions || body.isKinematic);
-		Assert.False(coworker.mArmJoints[0].GetComponent<Rigidbody>().isKinematic);
-		Assert.False(coworker.GetComponent<Animator>().enabled);
-		coworker.Release();
+		Assert.False(grabbed.mArmJoints[0].GetComponent<Rigidbody>().isKinematic);
+		Assert.False(grabbed.GetComponent<Animator>().enabled);
+		grabbed.Release();
 		Assert.True(body.useGravity && body.detectCollisions);
 
-		coworker.transform.rotation = Quaternion.Euler(90, 0, 0);
-		coworker.StartCoroutine(coworker.Standup());
+		Input.PressButton("Grab");
 		Engine.Run(0.5f);
-		Assert.True(coworker.GetComponent<Animator>().enabled);
-		Assert.InRange(coworker.transform.rotation.eulerAngles.x, 40, 50);
+		Input.PressButton("Attack");
+		Engine.Run(0.5f);
+		Assert.False(coworker.GetComponent<Animator>().enabled || coworker.GetComponent<Collider>().enabled || coworker.GetComponent<NavMeshAgent>().enabled);
+		// The stand-in's bodies do not tip over: it lies as it would have fallen.
+		coworker.transform.rotation = Quaternion.Euler(90, 0, 0);
+		Engine.Run(1.5f);
+		Assert.False(coworker.GetComponent<Animator>().enabled);
+		Engine.Run(0.9f);
+		Assert.True(coworker.GetComponent<Animator>().enabled && coworker.GetComponent<Collider>().enabled && coworker.GetComponent<NavMeshAgent>().enabled);
+		Assert.InRange(coworker.transform.rotation.eulerAngles.x, 30, 60);
+		float away = Vector3.Distance(coworker.transform.position, new Vector3(0.4f, 0, 5));
 		Engine.Run(0.6f);
 		Assert.Equal(0f, coworker.transform.rotation.eulerAngles.x);
-		Assert.True(coworker.GetComponent<NavMeshAgent>().enabled);
+		Assert.True(Vector3.Distance(coworker.transform.position, new Vector3(0.4f, 0, 5)) < away - 1);
 	}
 
 	[Fact]
