@@ -263,7 +263,8 @@ public class LevelTests
 	{
 		CalmLevel();
 		EnemyBehaviour grabbed = StandingCoworker(new Vector3(-12, 0, 12));
-		EnemyBehaviour coworker = StandingCoworker(new Vector3(0.4f, 0, 5));
+		var spot = new Vector3(0.4f, 0, 5);
+		EnemyBehaviour coworker = StandingCoworker(spot);
 		Engine.Frame();
 		grabbed.Grab();
 		var body = grabbed.GetComponent<Rigidbody>();
@@ -285,10 +286,10 @@ public class LevelTests
 		Engine.Run(0.9f);
 		Assert.True(coworker.GetComponent<Animator>().enabled && coworker.GetComponent<Collider>().enabled && coworker.GetComponent<NavMeshAgent>().enabled);
 		Assert.InRange(coworker.transform.rotation.eulerAngles.x, 30, 60);
-		float away = Vector3.Distance(coworker.transform.position, new Vector3(0.4f, 0, 5));
+		float away = Vector3.Distance(coworker.transform.position, spot);
 		Engine.Run(0.6f);
 		Assert.Equal(0f, coworker.transform.rotation.eulerAngles.x);
-		Assert.True(Vector3.Distance(coworker.transform.position, new Vector3(0.4f, 0, 5)) < away - 1);
+		Assert.True(Vector3.Distance(coworker.transform.position, spot) < away - 1);
 	}
 
 	[Fact]
