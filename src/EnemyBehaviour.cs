@@ -120,6 +120,8 @@ public class EnemyBehaviour : EnemyEntity
         // each pass.
         do {
             SetRagdoll(false);
+            // The animator starts over, so the gait is picked again from idle.
+            mMovementState = MovementState.IDLE;
             mStandupCoroutineIsRunning = true;
             float StandupTime = 0.0f;
             Quaternion SrcRotation = transform.rotation;
@@ -179,7 +181,10 @@ public class EnemyBehaviour : EnemyEntity
                 // Speeds the agent up for the lunge toward a joint on the player.
                 agent.speed = 5;
                 FixedJoint joint = LevelManager.GetPlayer().GetRandomAttachableJoint();
-                mAIController.SetTarget(joint.gameObject.transform.position);
+                if (joint)
+                {
+                    mAIController.SetTarget(joint.gameObject.transform.position);
+                }
                 // Moves the whole enemy to the DontCollide layer so the lunge passes through props
                 // and colliders.
                 SetLayerRecursive(gameObject, "DontCollide");
@@ -199,11 +204,11 @@ public class EnemyBehaviour : EnemyEntity
                             // several arms may share one joint.
                             playerJoint.connectedBody = joint.GetComponent<Rigidbody>();
                         }
-                        // Attachment is set even if the arm has no Rigidbody, which stops further
-                        // Update logic.
-                        SetAttached(true);
                     }
                 }
+                // Attachment is set even if no arm found a free player joint, which stops further
+                // Update logic.
+                SetAttached(true);
                 LevelManager.GetPlayer().mAudioSource.PlayOneShot(LevelManager.instance.GetComponent<SoundManager>().GetRandomSound("player_hit", true));
             }
         }
@@ -277,6 +282,7 @@ public class EnemyBehaviour : EnemyEntity
 	}
 	public void SetRagdoll(bool pValue)
 	{
+		bool wasRagdoll = mIsRagdoll;
 		mIsRagdoll = pValue;
 		Rigidbody[] RigidbodyList = GetComponentsInChildren<Rigidbody>();
 		// Animator and ragdoll are exclusive: animator runs only while limbs are kinematic.
@@ -301,10 +307,10 @@ public class EnemyBehaviour : EnemyEntity
 		}
 		// The root collider is off while ragdolled so limb colliders take the hits.
 		GetComponent<Collider>().enabled = pValue == false;
-		if (pValue == true)
+		if (pValue == true && !wasRagdoll)
 		{
 			// Every switch into ragdoll counts as a death, so grabbing or knocking down scores a
-			// kill each time.
+			// kill, once until the enemy stands up again.
 			Die ();
 		}
 	}
@@ -401,9 +407,8 @@ public class EnemyBehaviour : EnemyEntity
             if (objectBody.velocity.magnitude > 5.0f)
             {
                 Vector3 velocity = objectBody.velocity;
-                // The source is the reversed prop velocity, not a position, so the launch
-                // direction is offset from the enemy's position.
-                Damage(velocity * -1.0f, objectBody.velocity.magnitude);
+                // The source is put back along the prop's velocity, so a launch follows the prop.
+                Damage(transform.position - velocity, objectBody.velocity.magnitude);
                 Vector3 averageContactPoint = new Vector3(0, 0, 0);
                 for (int i = 0; i < collision.contacts.Length; i++)
                 {

@@ -25,8 +25,7 @@ public class LoadingSystem : MonoBehaviour {
                 
 
 			}
-			// Input is polled in fixed steps, so a click between steps may be missed.
-			yield return new WaitForFixedUpdate();
+			yield return null;
 		}
 	}
 }

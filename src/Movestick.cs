@@ -39,7 +39,7 @@ public class Movestick : MonoBehaviour
             }
             // Only touches that begin over a UI element grab the stick, and a newer one replaces
             // the tracked finger.
-            if(Input.GetTouch(i).phase == TouchPhase.Began && eventSystem.IsPointerOverGameObject(i))
+            if(Input.GetTouch(i).phase == TouchPhase.Began && eventSystem.IsPointerOverGameObject(Input.GetTouch(i).fingerId))
             {
                 mPressedTouch = Input.GetTouch(i);
                 mLastPosition = mPressedTouch.position;
@@ -47,8 +47,8 @@ public class Movestick : MonoBehaviour
             }
 
         }
-        // Lifting the tracked finger snaps the knob back to its rest position.
-        if(mPressedTouch.phase == TouchPhase.Ended)
+        // Lifting or losing the tracked finger snaps the knob back to its rest position.
+        if(mPressedTouch.phase == TouchPhase.Ended || mPressedTouch.phase == TouchPhase.Canceled)
         {
             mIsPressed = false;
             transform.position = mStartPosition;

@@ -173,6 +173,7 @@ public class PlayerCombat : TriggerHandler
 				// Display info
 
 				yield return new WaitForSeconds(2);
+				Microphone.End(mic);
 				gameUI.ShowShoutInfo(false);
 				mIsRecordingScream = false;
 				int size = 10000000;
@@ -483,10 +484,10 @@ public class PlayerCombat : TriggerHandler
 		for( int i = 0; i < list.Count; i++)
 		{
 			// Every target in the trigger box is pushed with the same impulse, ten forward and two
-			// up, negated by Damage.
+			// up: the source is put that far behind the target, so Damage launches it along the impulse.
 			Vector3 vImpulse = this.transform.forward * 10;
 			vImpulse.y = 2;
-			list[i].GetComponent<PhysicsDamageObject>().Damage( -vImpulse, pDamage);
+			list[i].GetComponent<PhysicsDamageObject>().Damage( list[i].transform.position - vImpulse, pDamage);
 
             if (mScoreboard)
             {

@@ -38,9 +38,8 @@ public class ShockblastFX : TriggerHandler
 		PhysicsDamageObject physicsDamageObject = pCollider.GetComponent<PhysicsDamageObject>();
 		if (physicsDamageObject)
         {
-			// Passes a unit direction as the source, so the launch direction is position minus
-			// that offset rather than away from the blast.
-			physicsDamageObject.Damage((physicsDamageObject.transform.position - transform.position).normalized, mDamage);
+			// The blast's centre is the source, so the launch is away from the blast.
+			physicsDamageObject.Damage(transform.position, mDamage);
         }
 	}
 }

@@ -29,7 +29,7 @@ public class StartGame : MonoBehaviour
     void Awake()
     {
         wasPressed = 0;
-
+        RotateTxt();
     }
 
     void Update()
@@ -37,8 +37,6 @@ public class StartGame : MonoBehaviour
         CheckInput();
         MoveCamera();
         CheckCameraBounds();
-
-        RotateTxt();
     }
 
     void CheckInput()
@@ -85,8 +83,7 @@ public class StartGame : MonoBehaviour
 
     void RotateTxt()
     {
-        // Called every frame; it targets pressATxt after it is destroyed, so iTween must cope with
-        // a missing object.
+        // Called once: the looping tweens live on pressATxt and go with it when it is destroyed.
         iTween.RotateTo(pressATxt, iTween.Hash("z", 10, "time", 1.5f, "looptype", iTween.LoopType.pingPong, "easetype", iTween.EaseType.easeInOutExpo, "oncompletetarget", this.gameObject));
         iTween.ScaleTo(pressATxt, iTween.Hash("x", 3, "y", 3, "time", 1.5f, "looptype", iTween.LoopType.pingPong, "easetype", iTween.EaseType.easeInOutExpo, "oncompletetarget", this.gameObject));
     }

@@ -110,6 +110,14 @@ public class LevelTests
 		Assert.Equal(1300 + 300 * rage / 15, Object("RageFill").transform.position.x, 2);
 		Assert.InRange(Get<MeshRenderer>("Crate1").material.color.g, 0.9f, 1);
 		Assert.Equal(new Vector3(0, 0, 1.2f), Object("Crate1").transform.position);
+
+		// Away from the origin, the second punch still launches the crate along the punch.
+		ThePlayer.transform.position += new Vector3(20, 0, 0);
+		Object("Crate1").transform.position += new Vector3(20, 0, 0);
+		Input.PressButton("Attack");
+		Engine.Run(1);
+		Vector3 launch = Get<Rigidbody>("Crate1").velocity;
+		Assert.True(Mathf.Abs(launch.x) < 0.01f && launch.z > 3);
 	}
 
 	[Fact]
@@ -209,6 +217,16 @@ public class LevelTests
 		Engine.Run(2.5f);
 		Assert.Equal(2, ThePlayer.NumAttachedBodies());
 		Assert.False(tackler.GetComponent<Animator>().enabled);
+
+		// With every joint taken, the next tackler lunges without a joint to aim at and falls once.
+		for (int i = 2; i < 6; i++) ThePlayer.mJointList[i].connectedBody = Get<Rigidbody>("Crate" + (i - 1));
+		EnemyBehaviour late = StandingCoworker(new Vector3(0, 0, 3));
+		late.GetComponent<AIController>().mState = AIController.AIMode.AGGRESSIVE;
+		output = Output(() => Engine.Run(0.5f));
+		Assert.DoesNotContain("[exception]", output);
+		Assert.False(late.GetComponent<Animator>().enabled);
+		Assert.Equal(1, output.Split("player_hit").Length - 1);
+		Assert.Equal(1, output.Split("npc_hard").Length - 1);
 	}
 
 	/// <summary>A passive coworker from the level's own spawn door, standing at the given place.</summary>
@@ -240,7 +258,7 @@ public class LevelTests
 		Engine.Frame();
 		Assert.False(coworker.GetComponent<Animator>().enabled);
 		Assert.True(coworker.GetComponent<Rigidbody>().velocity.magnitude > 1);
-		Assert.Equal("Score: " + (20 + 40 * 2 + 40 * 3), Get<Text>("ScoreText").text);
+		Assert.Equal("Score: " + (20 + 40 * 2), Get<Text>("ScoreText").text);
 		Engine.Run(1);
 		Assert.Equal(0, ThePlayer.NumAttachedBodies());
 	}
@@ -256,6 +274,8 @@ public class LevelTests
 		Assert.Contains("[audio] Coworker(Clone): npc_soft", output);
 		Assert.NotNull(Object("BloodSplatter(Clone)"));
 		Assert.InRange(Object("BloodSplatter(Clone)").transform.position.z, 7, 8);
+		Vector3 launch = coworker.GetComponent<Rigidbody>().velocity;
+		Assert.True(Mathf.Abs(launch.x) < 0.01f && launch.z > 3);
 	}
 
 	[Fact]
@@ -289,6 +309,7 @@ public class LevelTests
 		float away = Vector3.Distance(coworker.transform.position, spot);
 		Engine.Run(0.6f);
 		Assert.Equal(0f, coworker.transform.rotation.eulerAngles.x);
+		Assert.Equal("NPC_Run", coworker.GetComponent<Animator>().state);
 		Assert.True(Vector3.Distance(coworker.transform.position, spot) < away - 1);
 	}
 
@@ -301,6 +322,8 @@ public class LevelTests
 		Microphone.Plug("Microphone", scream);
 		ThePlayer.mJointList[0].connectedBody = Object("Crate4").GetComponent<Rigidbody>();
 		ThePlayer.mPlayerCombat.mRageMeter = 14.9f;
+		ThePlayer.transform.position += new Vector3(6, 0, 0);
+		Object("Crate1").transform.position += new Vector3(6, 0, 0);
 		Input.PressButton("Attack");
 		Engine.Run(0.5f);
 		GameObject shout = UnityEngine.Object.FindObjectOfType<GameUI>().mShoutInfo;
@@ -316,7 +339,7 @@ public class LevelTests
 		Assert.True(blast.localScale.x > 1);
 		Assert.True(blast.GetComponent<MeshRenderer>().material.color.a < 1);
 		Engine.Run(0.4f);
-		Assert.NotEqual(new Vector3(3, 0, 3), Object("Crate2").transform.position);
+		Assert.True(Object("Crate2").transform.position.x < 3);
 		Engine.Run(0.5f);
 		Assert.Null(Object("Blast"));
 	}

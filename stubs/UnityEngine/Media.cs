@@ -102,6 +102,8 @@ namespace UnityEngine
 		public static void Plug(string deviceName, AudioClip recording) => sDevices[deviceName] = recording;
 		public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency) =>
 			sDevices.TryGetValue(deviceName ?? devices.FirstOrDefault() ?? "", out AudioClip clip) ? clip : null;
+		/// <summary>The device hands over its whole recording at Start, so there is nothing left to stop.</summary>
+		public static void End(string deviceName) { }
 	}
 
 	/// <summary>Colours by shader property; every material has _Color and _EmissionColor.</summary>
