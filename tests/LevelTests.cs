@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Play;
 
-/// <summary>Jobs 6 to 18: a level, played as the start plays it.</summary>
+/// <summary>A level, played as the start plays it.</summary>
 public class LevelTests
 {
 	static Player ThePlayer => LevelManager.GetPlayer();

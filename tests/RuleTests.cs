@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Play;
 
-/// <summary>The rules that the level jobs rest on, and the harmless mistakes they allow.</summary>
+/// <summary>The rules that play in a level rests on, and the harmless mistakes they allow.</summary>
 public class RuleTests
 {
 	[Fact]

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>Jobs 1 to 5: the screens before the levels.</summary>
+/// <summary>The screens before the levels.</summary>
 public class ScreenTests
 {
 	[Fact]
