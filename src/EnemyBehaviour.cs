@@ -417,7 +417,7 @@ public class EnemyBehaviour : EnemyEntity
                 // Contacts are averaged to place one blood splatter at the hit.
                 averageContactPoint /= collision.contacts.Length;
                 GameObject prefab = Resources.Load("Prefabs/Fx/BloodSplatter") as GameObject;
-                var bspook = (GameObject)Instantiate(prefab);
+                var bspook = Instantiate(prefab);
                 bspook.transform.position = averageContactPoint;
             }
         }

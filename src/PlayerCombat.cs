@@ -143,7 +143,7 @@ public class PlayerCombat : TriggerHandler
         Player p = GetComponent<Player>();
 		p.ReleaseAllAttachedBodies();
         GameObject fx = Resources.Load("Prefabs/Fx/Shockblast") as GameObject;
-        GameObject gFX = (GameObject)Instantiate(fx);
+        GameObject gFX = Instantiate(fx);
 		gFX.transform.position = transform.position;
 		gFX.GetComponentInChildren<ShockblastFX>().Setup(pDamage);
 	}

@@ -7,7 +7,7 @@ public class SpawnPointDoor : MonoBehaviour, ISpawnPoint {
 
 	public EnemyEntity Spawn(GameObject prefab)
 	{
-		GameObject enemy = (GameObject)Instantiate(prefab);
+		GameObject enemy = Instantiate(prefab);
 		enemy.transform.position = transform.position;
         enemy.transform.rotation = transform.rotation;
 		// Returns null when the prefab has no EnemyEntity component.
