@@ -132,12 +132,12 @@ public class EnemyBehaviour : EnemyEntity
                 // StandupTime is the lerp factor directly, so the upright blend takes about one
                 // second.
                 transform.rotation = Quaternion.Lerp(SrcRotation, DstRotation, StandupTime);
-                var rigidbodyList = GetComponentsInChildren<Joint>();
-                for (int i = 0; i < rigidbodyList.Length; i++)
+                var jointList = GetComponentsInChildren<Joint>();
+                for (int i = 0; i < jointList.Length; i++)
                 {
                     // Resets every jointed part to world identity each frame so limbs line up as
                     // the body rights itself.
-                    rigidbodyList[i].transform.rotation = Quaternion.identity;
+                    jointList[i].transform.rotation = Quaternion.identity;
                 }
                 yield return new WaitForEndOfFrame();
                 if (mGrabbed)
@@ -155,8 +155,8 @@ public class EnemyBehaviour : EnemyEntity
         Transform[] children = GetComponentsInChildren<Transform>();
         for(int i = 0; i < children.Length; i++)
         {
-            GameObject gameObject = children[i].gameObject;
-            gameObject.layer = LayerMask.NameToLayer(pLayer);
+            GameObject go = children[i].gameObject;
+            go.layer = LayerMask.NameToLayer(pLayer);
         }
         gameObject.layer = LayerMask.NameToLayer(pLayer);
     }
@@ -247,10 +247,10 @@ public class EnemyBehaviour : EnemyEntity
             }
         }
     }
-	void SetCollision(bool x)
+	void SetCollision(bool pValue)
 	{
 		// Toggles collision on the root body only; limb bodies are handled in SetRagdoll.
-		body.detectCollisions = x;
+		body.detectCollisions = pValue;
 	}
 	public void Grab()
 	{
@@ -417,8 +417,8 @@ public class EnemyBehaviour : EnemyEntity
                 // Contacts are averaged to place one blood splatter at the hit.
                 averageContactPoint /= collision.contacts.Length;
                 GameObject prefab = Resources.Load("Prefabs/Fx/BloodSplatter") as GameObject;
-                var bspook = Instantiate(prefab);
-                bspook.transform.position = averageContactPoint;
+                var bloodSplatter = Instantiate(prefab);
+                bloodSplatter.transform.position = averageContactPoint;
             }
         }
     }

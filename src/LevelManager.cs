@@ -55,10 +55,10 @@ public class LevelManager : MonoBehaviour {
 	{
 		// Set in Awake so other scripts can use instance in their Start.
 		instance = this;
-        foreach(GameObject i in spawnNodeObjects)
+        foreach(GameObject spawnNodeObject in spawnNodeObjects)
         {
             
-            var spawnNode = i.GetComponent<ISpawnPoint>();
+            var spawnNode = spawnNodeObject.GetComponent<ISpawnPoint>();
             if (spawnNode == null)
                 Debug.LogWarning("No spawn node object found!");
             else

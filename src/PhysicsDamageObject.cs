@@ -131,10 +131,10 @@ public class PhysicsDamageObject : MonoBehaviour
 	public virtual void SendFlying(Vector3 direction)
     {
         // Launch velocity is the direction scaled to forceModifier plus the same amount upward.
-        Vector3 RNewDirection = direction.normalized * forceModifier;
+        Vector3 newDirection = direction.normalized * forceModifier;
         if (body)
         {
-            body.velocity = RNewDirection + new Vector3(0, forceModifier, 0);
+            body.velocity = newDirection + new Vector3(0, forceModifier, 0);
             GameObject.Find("Camera").GetComponent<CameraController>().camShake += .15f;
         }
     }

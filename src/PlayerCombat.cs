@@ -104,10 +104,10 @@ public class PlayerCombat : TriggerHandler
 			{
 				return false;
 			}
-			AnimatorStateInfo mAnimatorState = mAnimator.GetCurrentAnimatorStateInfo(0);
+			AnimatorStateInfo animatorState = mAnimator.GetCurrentAnimatorStateInfo(0);
 			// The modulo keeps looping clips in the 0 to 1 range; damage lands once, after a
 			// quarter of the clip has played.
-			float fNormal = mAnimatorState.normalizedTime%1;
+			float fNormal = animatorState.normalizedTime%1;
 			if( fNormal > 0.25f)
 			{
 				mDamageTimeMet = true;
@@ -254,7 +254,7 @@ public class PlayerCombat : TriggerHandler
             {
                 mGrabbedObjectPreviousParent = mGrabbedObject.transform.parent;
 
-                GameObject grabbedObject = mHand.transform.GetChild(0).gameObject;
+                GameObject holder = mHand.transform.GetChild(0).gameObject;
                 float fYScale = mGrabbedObject.transform.lossyScale.y;
 
                 mGrabbedObject.transform.rotation = Quaternion.identity;
@@ -264,8 +264,8 @@ public class PlayerCombat : TriggerHandler
                 }
                 // The holder is lowered by half the object's height, so the object hangs from its
                 // top.
-                grabbedObject.transform.localPosition = new Vector3(0, 0, 0) + Vector3.up * 0.5f * -fYScale;
-                mGrabbedObject.transform.SetParent(grabbedObject.transform);
+                holder.transform.localPosition = new Vector3(0, 0, 0) + Vector3.up * 0.5f * -fYScale;
+                mGrabbedObject.transform.SetParent(holder.transform);
 
 
                 Vector3 vScale = mGrabbedObject.transform.localScale;

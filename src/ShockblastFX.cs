@@ -7,15 +7,15 @@ public class ShockblastFX : TriggerHandler
     float mDamage;
     IEnumerator DoShockBlast()
     {
-        float faction = 0;
+        float fraction = 0;
         // Grows from zero to mDamage scale while fading alpha; at 1.5 per second it lasts about
         // two thirds of a second.
-        while(faction < 1.0f)
+        while(fraction < 1.0f)
         {
             Material material = GetComponentInChildren<MeshRenderer>().material;
-            material.color = new Color(1, 1, 1, 1 - faction);
-            transform.localScale = new Vector3(faction, faction, faction) * mDamage;
-            faction += Time.deltaTime * 1.5f;
+            material.color = new Color(1, 1, 1, 1 - fraction);
+            transform.localScale = new Vector3(fraction, fraction, fraction) * mDamage;
+            fraction += Time.deltaTime * 1.5f;
             yield return new WaitForFixedUpdate();
         }
         Destroy(gameObject);
