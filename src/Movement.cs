@@ -39,7 +39,7 @@ public class Movement : TriggerHandler {
 		{
             StopMoveCounter = 5;
             mIsMoving = true;
-			mLowerbodyAnimator.SetInteger("AnimationState", 1);
+			mLowerbodyAnimator.SetInteger("AnimationState", (int)Player.PlayerState.RUNNING);
 			mLowerbodyAnimator.Play("Player_Run"); 
 		}else
 		if (mIsMoving)
@@ -49,7 +49,7 @@ public class Movement : TriggerHandler {
                 if (StopMoveCounter-- < 0)
                 {
                     mIsMoving = false;
-                    mLowerbodyAnimator.SetInteger("AnimationState", 0);
+                    mLowerbodyAnimator.SetInteger("AnimationState", (int)Player.PlayerState.IDLE);
                     mLowerbodyAnimator.CrossFade("Player_Idle", 0.1f);
                 }
                 

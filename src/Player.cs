@@ -82,15 +82,15 @@ public class Player : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Both animators go back to state 0, which is PlayerState.IDLE.
+	/// Both animators go back to PlayerState.IDLE.
 	/// </summary>
 	private void Reset()
 	{
 		mMovement.Reset();
 		mPlayerCombat.Reset();
 
-		mAnimator.SetInteger("AnimationState", 0);
-		mLowerbodyAnimator.SetInteger("AnimationState", 0);
+		mAnimator.SetInteger("AnimationState", (int)PlayerState.IDLE);
+		mLowerbodyAnimator.SetInteger("AnimationState", (int)PlayerState.IDLE);
 	}
 
 	/// <summary>

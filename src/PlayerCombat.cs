@@ -339,7 +339,7 @@ public class PlayerCombat : TriggerHandler
         mGrabbedObject = null;
 
 		mAnimator.Play("Player_Throw");
-		mAnimator.SetInteger("AnimationState", 0);
+		mAnimator.SetInteger("AnimationState", (int)Player.PlayerState.IDLE);
 	}
 
     
