@@ -268,8 +268,6 @@ public class PlayerCombat : TriggerHandler
                 mGrabbedObject.transform.SetParent(holder.transform);
 
 
-                Vector3 vScale = mGrabbedObject.transform.localScale;
-				mGrabbedObject.transform.localScale = vScale;
 
 				mGrabbedObject.transform.localPosition = Vector3.zero;
                 mGrabbedObject.gameObject.layer = LayerMask.NameToLayer("PlayerIsHolding");
