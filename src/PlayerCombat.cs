@@ -268,7 +268,6 @@ public class PlayerCombat : TriggerHandler
                 mGrabbedObject.transform.SetParent(holder.transform);
 
 
-
 				mGrabbedObject.transform.localPosition = Vector3.zero;
                 mGrabbedObject.gameObject.layer = LayerMask.NameToLayer("PlayerIsHolding");
                 mGrabbedObject.transform.localRotation = Quaternion.Euler(pObject.throwingRotationOffset);
